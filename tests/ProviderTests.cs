@@ -109,7 +109,24 @@ namespace CalvoRia.Tests
         }
 
         [Fact]
-        public void WrongToken_IsReportedWithTheGatewaysError()
+        public void NoToken_IsReportedAsTheHelpersError()
+        {
+            IBalanceProvider balanceProvider = new BalanceProvider();
+            ISMSProvider smsProvider = new SMSProvider();
+
+            Assert.Equal(0, balanceProvider.GetBalance());
+            Assert.Equal("No Authentication Token provided.", balanceProvider.LastBalanceError);
+
+            Assert.Null(smsProvider.SendSMS("27821234567", "Hello"));
+            Assert.True(smsProvider.SMSErrorOccurred());
+            Assert.Equal("No Authentication Token provided.", smsProvider.LastSMSError);
+        }
+
+        /// <summary>
+        /// A COM caller keeps one object, so the next call that succeeds must clear the error.
+        /// </summary>
+        [Fact]
+        public void WrongToken_IsReportedWithTheGatewaysError_ThenClearedByTheNextGoodCall()
         {
             const string expected = "Response Status: Unauthorized - Request Authentication failed. Please ensure that a valid Authentication Token has been created and/or verify your Clickatell IP Lockdown settings; Clickatell API Error: 1 - Authentication failed: the Bearer token is missing or not valid";
 
@@ -125,10 +142,20 @@ namespace CalvoRia.Tests
             Assert.Null(smsProvider.SendSMS("27821234567", "Hello"));
             Assert.True(smsProvider.SMSErrorOccurred());
             Assert.Equal(expected, smsProvider.LastSMSError);
+
+            balanceProvider.AuthToken = TOKEN;
+            smsProvider.AuthToken = TOKEN;
+
+            Assert.Equal(CREDIT, balanceProvider.GetBalance());
+            Assert.False(balanceProvider.BalanceErrorOccurred(), balanceProvider.LastBalanceError);
+
+            Assert.True(smsProvider.SendSMS("27821234567", "Hello").Accepted);
+            Assert.False(smsProvider.SMSErrorOccurred(), smsProvider.LastSMSError);
         }
 
         [Theory]
         [InlineData("+27821234567")]
+        [InlineData("")]
         public void SendSMS_ARefusedNumberComesBackNotAccepted(string cellNumber)
         {
             ISMSProvider smsProvider = Provider();

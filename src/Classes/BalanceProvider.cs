@@ -48,6 +48,9 @@ namespace CalvoRia.Classes
 
             RestRequestHelper requestHelper = new RestRequestHelper();
 
+            // Each call starts with no error, so an earlier failure does not stick to the object.
+            _balanceError = null;
+
             try
             {
                 requestHelper.BaseURL = APIURLRepository.BalanceURL;

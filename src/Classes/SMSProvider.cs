@@ -74,8 +74,8 @@ namespace CalvoRia.Classes
 
         /// <summary>
         /// Strips spaces and replaces a leading 0 with 27, so "082 123 4567" becomes "27821234567".
-        /// Numbers starting with 27 or + keep their prefix, and an empty or all-space number makes
-        /// Substring throw.
+        /// Numbers starting with 27 or + keep their prefix, and an empty or all-space number is
+        /// passed on empty for the gateway to refuse.
         /// </summary>
         string FormatCellNumber(string cellNumber)
         {
@@ -83,7 +83,7 @@ namespace CalvoRia.Classes
 
             formattedCell = formattedCell.Replace(" ", "");
 
-            if (formattedCell.Substring(0, 1) == "0")
+            if (formattedCell.StartsWith("0"))
             {
                 formattedCell = "27" + formattedCell.Substring(1);
             }
@@ -104,6 +104,10 @@ namespace CalvoRia.Classes
         {
             SMSResponseDataModel smsResult = null;
             SMSMessageDataModel messageResult = null;
+
+            // Each call starts with no error, so an earlier failure does not stick to the object.
+            _smsError = null;
+
             int concatType = GetSMSConcatType(message);
 
             // Remove any user-formatting on Cellphone Number (add-on code, or remove whitespace, etc. - ensures API fires smoothly)
@@ -131,8 +135,9 @@ namespace CalvoRia.Classes
                         _smsError = requestHelper.LastRequestError;
 
                     // Content is read even when the helper reported an error, so a reply that
-                    // still carries a "data.message" list yields its entry.
-                    if (TryParseHelper.TryParseString(response.Content) != "")
+                    // still carries a "data.message" list yields its entry. The helper returns no
+                    // response when it sent nothing, and then its error is the one kept.
+                    if (response != null && TryParseHelper.TryParseString(response.Content) != "")
                     {
                         JToken smsToken = JObject.Parse(response.Content)["data"];
 
@@ -153,7 +158,7 @@ namespace CalvoRia.Classes
                             }
                         }
                     }
-                    else
+                    else if (!requestHelper.RequestErrorOccurred())
                     {
                         // Handle error
                         _smsError = "SMS Response Error: No Response Content returned from Clickatell Server";
