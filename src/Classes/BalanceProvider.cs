@@ -80,6 +80,10 @@ namespace CalvoRia.Classes
                                 if (balanceResult != null)
                                     balance = balanceResult.Balance;
                             }
+                            else
+                            {
+                                _balanceError = "Balance Response Error: No Balance Data returned from Clickatell Server";
+                            }
                         }
                         else
                         {

@@ -157,6 +157,10 @@ namespace CalvoRia.Classes
                                     messageResult = smsResult.Messages[0];
                             }
                         }
+                        else if (!requestHelper.RequestErrorOccurred())
+                        {
+                            _smsError = "SMS Response Error: No Message Data returned from Clickatell Server";
+                        }
                     }
                     else if (!requestHelper.RequestErrorOccurred())
                     {
